@@ -75,11 +75,11 @@ public class JobTests
         StringWriter log = new StringWriter();
         Console.SetOut(log);
         Scene.Wait(3);
-        TotemPiece.CanHold = false;
+        Scene.Click(Scene.PieceAt(2, 3));
         Scene.PieceAt(1, 2).TotemFace = FaceExpression.Content;
         Scene.Wait(0.2f);
         TotemPiece[] row = { Scene.PieceAt(0, 2), Scene.PieceAt(1, 2), Scene.PieceAt(2, 2) };
-        Assert.All(row, p => Assert.True(p.Matched && p.PieceImage.color.r < 1));
+        Assert.All(row, p => Assert.True(p.Matched && p.PieceImage.color.r < 1 && p.RB.constraints == RigidbodyConstraints2D.FreezeAll));
         Scene.Wait(0.4f);
         Assert.Equal("30", Scene.Manager.ScoreTime.ScoreTXT.text);
         Assert.All(row, p => Assert.False(p));
@@ -121,6 +121,7 @@ public class JobTests
         Scene.Wait(3);
         TotemPiece first = Scene.PieceAt(0, 0);
         Scene.Click(first);
+        Assert.True(UIHoldPiece.current.Piece.gameObject.activeSelf);
         Assert.Equal(first.FaceImage.sprite, UIHoldPiece.current.Face.sprite);
         Assert.Equal(first.PieceImage.sprite, UIHoldPiece.current.Piece.sprite);
         Assert.Equal(0.5f, UIHoldPiece.current.canvasGroup.alpha);
@@ -153,6 +154,7 @@ public class JobTests
         Assert.Equal("0", Scene.Manager.ScoreTime.ScoreTXT.text);
         Assert.Equal(1, Scene.Manager.ScoreTime.Time.value);
         Assert.False(UIHoldPiece.current.Piece.gameObject.activeSelf);
+        Assert.Null(TotemPiece.HoldPiece);
         Assert.All(UnityEngine.Object.FindObjectsOfType<MatchSensor>(), s => Assert.Empty(s.Totems));
         Scene.Wait(0.02f);
         Assert.Empty(Pieces());
