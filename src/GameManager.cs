@@ -82,10 +82,12 @@ public class GameManager : MonoBehaviour
         GameOverScreen.gameObject.SetActive(false);
         GameOver = false;
         ScoreTime.UpdateScore(CurrentScore);
-        // Clears the static hold slot; a held piece parked off screen is destroyed by the loop
-        // below along with every other piece.
+        // Clears the static hold slot and unlocks holding; a held piece parked off screen is
+        // destroyed by the loop below along with every other piece.
         UIHoldPiece.current.Reset();
         TotemPiece.HoldPiece = null;
+        TotemPiece.CanHold = true;
+        UIHoldPiece.current.CanHold(true);
         ScoreTime.UpdateTime(1);
 
         //clear all totem
