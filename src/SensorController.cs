@@ -94,12 +94,12 @@ public class SensorController : MonoBehaviour
         for (int i = Matches.Count - 1; i >= 0; i--)
         {
 
-            TotemPiece tIT = Matches[i];
+            TotemPiece piece = Matches[i];
 
 
             for (int j = 0; j < Spawners.Length; j++)
             {
-                if (Spawners[j].Column == tIT.column)
+                if (Spawners[j].Column == piece.column)
                 {
 
                     Spawners[j].CreatePiece();
@@ -109,11 +109,11 @@ public class SensorController : MonoBehaviour
             if (matchParticlePrefab)
             {
 
-                Instantiate(matchParticlePrefab, tIT.transform.position + (Vector3.down * 1.3f), Quaternion.Euler(-90, 0, 0));
+                Instantiate(matchParticlePrefab, piece.transform.position + (Vector3.down * 1.3f), Quaternion.Euler(-90, 0, 0));
             }
 
 
-            Destroy(tIT.gameObject);
+            Destroy(piece.gameObject);
             GameManager.current.AddScore(10);
 
         }
