@@ -115,8 +115,7 @@ public class MatchSensor : MonoBehaviour
         // in both a row and a column match.
         for (int i = Totems.Count - 1; i >= 0; i--)
         {
-            TotemPiece tp = Totems[i];
-            Controller.AddMatch(tp);
+            Controller.AddMatch(Totems[i]);
         }
     }
 

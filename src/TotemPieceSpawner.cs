@@ -51,7 +51,7 @@ public class TotemPieceSpawner : MonoBehaviour
 
     private void SpawnTotemPiece()
     {
-        GameObject go = Instantiate(_totemPrefab, transform.position, Quaternion.identity) as GameObject;
+        GameObject go = Instantiate(_totemPrefab, transform.position, Quaternion.identity);
         TotemPiece tp = go.GetComponent<TotemPiece>();
         tp.Randomize();
 
